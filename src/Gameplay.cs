@@ -167,6 +167,7 @@ public class Gameplay : MonoBehaviour {
 	void Start () {
 		Debug.Log ("Current Level: " + currentLevel);
 		StartCoroutine(showLevelObjective ());
+		StartCoroutine (MapZoomManager ());
 
 		Bike.transform.position = levels [currentLevel].startingLocation.position;
 		Bike.transform.rotation = levels [currentLevel].startingLocation.rotation;
@@ -261,7 +262,7 @@ public class Gameplay : MonoBehaviour {
 
 		Flip360.SetActive (Bike.transform.position.y > 2.5f ? true : false);
 		TimerText.GetComponentInChildren<Text> ().text = (Mathf.Round(LevelTimer)).ToString ();
-		TimerText.SetActive ((Time.timeScale == 1 && !loadingScreen.activeInHierarchy && levels [currentLevel].objectiveCompleted && startTimer) ? true : false);
+		TimerText.SetActive ((levels [currentLevel].LevelTime != -1 && Time.timeScale == 1 && !loadingScreen.activeInHierarchy && levels [currentLevel].objectiveCompleted && startTimer) ? true : false);
 	}
 		
 	void CheckLevelObjectiveCompleted()
