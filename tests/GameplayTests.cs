@@ -1,3 +1,4 @@
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -50,6 +51,7 @@ public class GameplayTests : GameTest {
 		Assert.False (Shown ("Level Failed"));
 		Play ("wait 1.3");
 		Assert.True (Shown ("Level Failed"));
+		Assert.Single (Regex.Matches (output.ToString (), "Screen: Level 0 Failed"));
 	}
 
 	[Fact]
@@ -75,7 +77,9 @@ public class GameplayTests : GameTest {
 		Assert.True (Shown ("Appreciation"));
 		Play ("tap BunnyHop");
 		Assert.False (Shown ("BunnyHop"));
-		Play ("wait 0.7", "move 0 3 0", "wait 0.04", "tap Flip360", "wait 0.7");
+		Play ("wait 1.8");
+		Assert.False (Shown ("Objective"));
+		Play ("move 0 3 0", "wait 0.04", "tap Flip360", "wait 0.7");
 		Assert.Equal (1, game.BunnyHopCount);
 		Assert.Equal (1, game.Flip360Count);
 		Play ("wait 1.1");
@@ -131,6 +135,7 @@ public class GameplayTests : GameTest {
 		Assert.Same (game.soundManager.levelFailedMusic, game.soundManager.MusicAudioSource.clip);
 		Play ("enter Destination", "wait 5");
 		Assert.False (Shown ("Level Complete"));
+		Assert.Single (Regex.Matches (output.ToString (), "Screen: Level 0 Failed"));
 	}
 
 	[Fact]
@@ -225,6 +230,9 @@ public class GameplayTests : GameTest {
 		Assert.Equal (150, game.MapCamera.orthographicSize);
 		Play ("release Gas", "wait 2.5");
 		Assert.Equal (83, game.MapCamera.orthographicSize);
+		Load (0);
+		Play ("wait 0.04");
+		Assert.Equal (2, MapManager.mapObjs.Count);
 	}
 
 	[Fact]
