@@ -70,13 +70,13 @@ namespace UnityEngine {
 	}
 
 	public static class PlayerPrefs {
-		const string File = "PlayerPrefs.txt";
+		const string FileName = "PlayerPrefs.txt";
 		static Dictionary<string, int> prefs;
 
 		static Dictionary<string, int> Prefs {
 			get {
 				if (prefs == null)
-					prefs = System.IO.File.Exists (File) ? System.IO.File.ReadAllLines (File).Select (l => l.Split ('=')).ToDictionary (p => p[0], p => int.Parse (p[1])) : new Dictionary<string, int> ();
+					prefs = File.Exists (FileName) ? File.ReadAllLines (FileName).Select (l => l.Split ('=')).ToDictionary (p => p[0], p => int.Parse (p[1])) : new Dictionary<string, int> ();
 				return prefs;
 			}
 		}
@@ -90,7 +90,7 @@ namespace UnityEngine {
 		}
 
 		public static void Save () {
-			System.IO.File.WriteAllLines (File, Prefs.Select (p => p.Key + "=" + p.Value));
+			File.WriteAllLines (FileName, Prefs.Select (p => p.Key + "=" + p.Value));
 		}
 
 		public static void DeleteAll () {
