@@ -102,6 +102,10 @@ public class Gameplay : MonoBehaviour {
 	/// the rest of the scene.
 	/// </summary>
 	bool shouldCallCompleteOrFailed = true;
+	/// <summary>
+	/// Hides the 360 button until its flip is resolved, as the other stunt buttons hide themselves.
+	/// </summary>
+	bool flip360Running;
 
    
 	void Awake () {
@@ -175,7 +179,7 @@ public class Gameplay : MonoBehaviour {
 		GenerateObjective ();
 
 		// Stunt levels hide the destination until three stunts are done; Update re-enables it
-		// while the timer runs.
+		// once the delivery objective is dismissed.
 		if(currentLevel%2 == 1)
 		{
 			levels [currentLevel].endingLocation.gameObject.SetActive(false);
@@ -213,7 +217,6 @@ public class Gameplay : MonoBehaviour {
 		//Timer Logic
 		if (levels [currentLevel].LevelTime != -1 && Time.timeScale==1 && levels [currentLevel].objectiveCompleted && startTimer) {
 			LevelTimer -= Time.deltaTime;
-			levels [currentLevel].endingLocation.gameObject.SetActive (true);
 			// Failing at 0.25 rather than 0 matches the display: Mathf.Round would show "0" from
 			// 0.5 down, so the failure fires near the shown zero.
 			if (LevelTimer <= 0.25f && shouldCallCompleteOrFailed) {
@@ -221,6 +224,9 @@ public class Gameplay : MonoBehaviour {
 				shouldCallCompleteOrFailed = false;
             }
 		}
+		// Also on a level with no countdown, so its destination can be reached.
+		if (Time.timeScale==1 && levels [currentLevel].objectiveCompleted && startTimer)
+			levels [currentLevel].endingLocation.gameObject.SetActive (true);
 
 		//Level Complete Logic
 		if (levels [currentLevel].objectiveCompleted && shouldCallCompleteOrFailed && levels[currentLevel].reachedDestination) {
@@ -260,7 +266,7 @@ public class Gameplay : MonoBehaviour {
 		BikeButtons.SetActive ((Time.timeScale >= 0.5f ? true:false));
 		StuntsButtons.SetActive ((Time.timeScale >= 0.5f ? true:false));
 
-		Flip360.SetActive (Bike.transform.position.y > 2.5f ? true : false);
+		Flip360.SetActive (Bike.transform.position.y > 2.5f && !flip360Running ? true : false);
 		TimerText.GetComponentInChildren<Text> ().text = (Mathf.Round(LevelTimer)).ToString ();
 		TimerText.SetActive ((levels [currentLevel].LevelTime != -1 && Time.timeScale == 1 && !loadingScreen.activeInHierarchy && levels [currentLevel].objectiveCompleted && startTimer) ? true : false);
 	}
@@ -463,12 +469,16 @@ public class Gameplay : MonoBehaviour {
 
 	public void DoAFlip360()
 	{
+		flip360Running = true;
 		StartCoroutine (CheckFlip360Finish ());
 		soundManager.PlayVoiceOverSound();
 	}
 
 	public void DoAFlip180()
 	{
+		// Like the hop button, a flip button is hidden until its flip is resolved, so one flip is
+		// counted once.
+		Flip180.SetActive (false);
 		StartCoroutine (CheckFlip180Finish ());
 		soundManager.PlayVoiceOverSound();
 	}
@@ -508,6 +518,7 @@ public class Gameplay : MonoBehaviour {
 		if(!hub.crashed)
 			Flip360Count += 1;
 		AppreciationTextObj.SetActive (true);
+		flip360Running = false;
 	}
 
 	IEnumerator CheckFlip180Finish()
@@ -520,5 +531,6 @@ public class Gameplay : MonoBehaviour {
 		if(!hub.crashed)
 		Flip180Count += 1;
 		AppreciationTextObj.SetActive(true);
+		Flip180.SetActive (true);
 	}
 }

@@ -45,7 +45,7 @@ public class MapManager : MonoBehaviour {
         for (int i = 0; i < mapObjs.Count; i++)
         {
             if (mapObjs[i].Owner == o)
-                Destroy(mapObjs[i].mapIcon);
+                Destroy(mapObjs[i].mapIcon.gameObject);
             else
                 list.Add(mapObjs[i]);
         }

@@ -62,6 +62,15 @@ public class GameplayTests : GameTest {
 	}
 
 	[Fact]
+	public void StuntLevelWithoutCountdownShowsTheDestinationAfterTheStunts () {
+		Load (1).levels[1].LevelTime = -1;
+		Play ("wait 1.1", "tap OK", "wait 0.1");
+		Stunts ();
+		Play ("wait 1.1", "tap OK", "wait 0.1", "enter Destination", "wait 4.5");
+		Assert.True (Shown ("Level Complete"));
+	}
+
+	[Fact]
 	public void G3_ThreeStuntsTurnAStuntLevelIntoADeliveryOnce () {
 		Gameplay game = Load (1);
 		Play ("wait 1.1");
@@ -87,6 +96,14 @@ public class GameplayTests : GameTest {
 		Play ("tap OK", "wait 2");
 		Assert.True (Shown ("Destination") && Shown ("Timer"));
 		Assert.False (Shown ("Objective"));
+	}
+
+	[Fact]
+	public void TappingAFlipAgainDuringItCountsItOnce () {
+		Gameplay game = Start (1);
+		Play ("move 0 3 0", "wait 0.04", "tap Flip360", "tap Flip180", "wait 0.04", "tap Flip360", "tap Flip180", "hub inStunt true", "wait 1", "hub inStunt false", "wait 0.7");
+		Assert.Equal (1, game.Flip360Count);
+		Assert.Equal (1, game.Flip180Count);
 	}
 
 	[Fact]

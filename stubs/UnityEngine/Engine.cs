@@ -94,7 +94,7 @@ namespace UnityEngine {
 			return loading = new AsyncOperation { scene = scene };
 		}
 
-		static void Drop (GameObject o) {
+		internal static void Drop (GameObject o) {
 			foreach (GameObject child in Objects.Where (c => c.transform.parent == o.transform).ToList ())
 				Drop (child);
 			foreach (MonoBehaviour b in o.comps.OfType<MonoBehaviour> ().Where (b => b.awoken).ToList ())

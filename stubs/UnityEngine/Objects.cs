@@ -7,10 +7,9 @@ namespace UnityEngine {
 	public class Object {
 		public string name;
 
-		// Only components are destroyed here: the component leaves its object.
+		// Only objects are destroyed here: the object is dropped with its children.
 		public static void Destroy (Object o) {
-			Component c = (Component)o;
-			c.gameObject.comps.Remove (c);
+			Engine.Drop ((GameObject)o);
 		}
 
 		public static T Instantiate<T> (T source) where T : Object {
