@@ -26,14 +26,13 @@ public class MapManager : MonoBehaviour {
 
     void Awake()
     {
-        mapCamera = GameObject.FindGameObjectWithTag("MapCamera").GetComponent<Camera>();
+        mapCamera = GameObject.FindGameObjectWithTag(GameConstants.MapCamera).GetComponent<Camera>();
         playerPos = GameObject.FindGameObjectWithTag("PlayerIcon").GetComponent<Transform>();
     }
 
     public static void RegisterMapObject(GameObject o, Image i)
     {
-        Image image = Instantiate<Image>(i);
-        mapObjs.Add(new Map { Owner = o, mapIcon = image });
+        mapObjs.Add(new Map { Owner = o, mapIcon = Instantiate(i) });
     }
 
     public static void RemoveMapObject(GameObject o)
@@ -57,11 +56,6 @@ public class MapManager : MonoBehaviour {
     {
         foreach (Map m in mapObjs)
         {
-            // These planar values are computed but never used; icon placement uses only the
-            // viewport projection below.
-            Vector2 planarTarget = new Vector2(m.Owner.transform.position.x, m.Owner.transform.position.y);
-            Vector2 planarPos = new Vector2(playerPos.position.x, playerPos.position.y);
-
             Vector3 fw = mapCamera.WorldToViewportPoint(m.Owner.transform.position);
             m.mapIcon.transform.SetParent(transform);
             RectTransform CanvasRect = mapCanvas.GetComponent<RectTransform>();

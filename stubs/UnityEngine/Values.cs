@@ -7,15 +7,6 @@ using System.IO;
 using System.Linq;
 
 namespace UnityEngine {
-	public struct Vector2 {
-		public float x, y;
-
-		public Vector2 (float x, float y) {
-			this.x = x;
-			this.y = y;
-		}
-	}
-
 	public struct Vector3 {
 		public float x, y, z;
 
