@@ -63,9 +63,8 @@ public class MainMenu : MonoBehaviour,IGSSInAppPurchases {
 		StartCoroutine (ShowBannerAd ());
 		if (PlayerPrefs.GetInt (GameConstants.RemoveAds, 0) == 1)
 			RemoveAdsObj.SetActive (false);
-		// Assumes 10 levels in total; the same value is written by the unlock-all purchase and
-		// used as the right-arrow limit (index 9).
-		if (PlayerPrefs.GetInt (GameConstants.LevelsUnlocked, 1) == 10)
+		// The unlock-all purchase writes the level count, so all levels are unlocked.
+		if (PlayerPrefs.GetInt (GameConstants.LevelsUnlocked, 1) == GameConstants.NumberOfLevels)
 			UnlockAllObj.SetActive (false);
 		mainMenuObj.SetActive (true);
 		int levelsUnlocked = PlayerPrefs.GetInt (GameConstants.LevelsUnlocked, 1);
@@ -190,7 +189,7 @@ public class MainMenu : MonoBehaviour,IGSSInAppPurchases {
 		}
 		if (Id.Equals (pelderixInApp.SKUS [1].ID)) {
 			ConsoliPELDERIXUtills.logScreen ("Unlock All(Levels) In Apps Purchased Successfully");
-			PlayerPrefs.SetInt (GameConstants.LevelsUnlocked, 10);
+			PlayerPrefs.SetInt (GameConstants.LevelsUnlocked, GameConstants.NumberOfLevels);
 			// Saved at once so the unlock is kept even if the app is killed before PlayerPrefs
 			// would normally be written.
 			PlayerPrefs.Save ();
@@ -205,7 +204,7 @@ public class MainMenu : MonoBehaviour,IGSSInAppPurchases {
 		   ConsoliPELDERIXUtills.showAd (0);
 		}
 		LeftButton.SetActive(levelVisible == 0 ? false:true);
-		RightButton.SetActive(levelVisible == 9 ? false:true);
+		RightButton.SetActive(levelVisible == GameConstants.NumberOfLevels - 1 ? false:true);
 		// The loading screen shown by LevelSelected starts the load; shouldLoadScene makes sure
 		// only one load is started.
 		if (loadingScreenObj.activeInHierarchy && shouldLoadScene) {
